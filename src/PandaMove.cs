@@ -453,7 +453,7 @@ public class PandaMove : MonoBehaviour {
             transform.position = new Vector3(transform.position.x, pandaStandardHeight, 0); //Align
             SetLastPlatformToBackground(); //Yep, it's pretty noob... But I have no patience
 
-            uiControl.AddPoint(addPoint: 1);
+            uiControl.AddPoint(pointsToAdd: 1);
 
             // Resetting the timer to zero starts the landing pause. Update stops movement until
             // the timer reaches assWaitTime, and OnTriggerEnter treats exactly 0 as the instant of

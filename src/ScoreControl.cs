@@ -12,6 +12,6 @@ public class ScoreControl : MonoBehaviour
     void Start()
     {
         highScoreText.text = string.Empty + PlayerPrefs.GetInt("newHighscore");
-        lastScoreText.text = "Last score: " + PlayerPrefs.GetInt("LastScore");
+        lastScoreText.text = "Last score: " + PlayerPrefs.GetInt("score5");
     }
 }
