@@ -52,7 +52,7 @@ namespace UnityEngine
                 }
             }
 
-            Simulate();
+            Triggers();
 
             foreach (MonoBehaviour b in behaviours.ToArray())
                 if (b.started && Alive(b)) Send(b, "Update");
@@ -166,18 +166,10 @@ namespace UnityEngine
                         if (c is BoxCollider box && box.enabled) yield return box;
         }
 
-        // Moves falling bodies, then sends OnTriggerEnter to both sides of each pair that starts to
-        // overlap, where one is a trigger and one has a Rigidbody.
-        static void Simulate()
+        // Sends OnTriggerEnter to both sides of each pair that starts to overlap, where one is a
+        // trigger and one has a Rigidbody. There is no other physics.
+        static void Triggers()
         {
-            foreach (GameObject go in objects)
-            {
-                Rigidbody body = go.GetComponent<Rigidbody>();
-                if (body == null || body.isKinematic || !go.activeInHierarchy) continue;
-                body.velocity += Vector3.down * 9.81f * Time.deltaTime;
-                go.transform.position += body.velocity * Time.deltaTime;
-            }
-
             List<BoxCollider> boxes = Colliders().ToList();
             HashSet<(BoxCollider, BoxCollider)> now = new HashSet<(BoxCollider, BoxCollider)>();
             List<(BoxCollider, BoxCollider)> entering = new List<(BoxCollider, BoxCollider)>();

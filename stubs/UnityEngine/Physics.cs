@@ -43,7 +43,7 @@ namespace UnityEngine
         }
     }
 
-    // Kinematic bodies stay where the scripts put them; others fall under gravity.
+    // Records what it is told; nothing moves a body but the scripts.
     public class Rigidbody : Component
     {
         public bool isKinematic;
