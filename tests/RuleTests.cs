@@ -57,7 +57,7 @@ public class RuleTests
     }
 
     [Fact]
-    public void RecordBurstShowsOnlyWhenAnExistingRecordIsBeaten()
+    public void RecordBurstShowsOnceAndOnlyWhenAnExistingRecordIsBeaten()
     {
         Launch(prefs: () => PlayerPrefs.SetInt("newHighscore", 1));
         Do("click Play");
@@ -67,6 +67,13 @@ public class RuleTests
         TapAt(-1);
         Until(() => Score == "2");
         Assert.True(GameObject.Find("Platform2").transform.GetChild(4).gameObject.activeSelf);
+
+        // Aims the third landing at the middle of Platform3: the record grows, but no second burst.
+        Transform axis = GameObject.Find("Platform2").transform.GetChild(2);
+        Transform ground = GameObject.Find("Platform3").transform.GetChild(0);
+        TapAt(axis.position.y + ground.position.x + ground.GetComponent<SpriteRenderer>().size.x / 2f - axis.position.x);
+        Until(() => Score == "3");
+        Assert.False(GameObject.Find("Platform3").transform.GetChild(4).gameObject.activeSelf);
     }
 
     [Fact]
