@@ -19,7 +19,10 @@ namespace UnityEngine
             get
             {
                 foreach (GameObject go in Engine.objects)
-                    if (go.tag == "MainCamera" && go.activeInHierarchy && go.GetComponent<Camera>() != null) return go.GetComponent<Camera>();
+                {
+                    Camera camera = go.GetComponent<Camera>();
+                    if (camera != null && go.tag == "MainCamera" && go.activeInHierarchy) return camera;
+                }
                 return null;
             }
         }
