@@ -10,7 +10,11 @@ using UnityEngine.UI;
 public static class Scene
 {
     public const int groundLayer = 8, bambooLayer = 9;
-    public const float platformY = -10f, bambooLength = 15f;
+    // PlatformGenerator's widest hole is 27.25: a moving platform 1.5 wide after a hole of 14 slides
+    // back by 14 - 1.5 / 2 = 13.25, and the next hole is 14 too. With the next platform 3 higher,
+    // its nearest corner lies 28.24 from the bamboo's foot (0.75 inside the edge, 1.65 below the
+    // top), so the bamboo is 28.5 long.
+    public const float platformY = -10f, bambooLength = 28.5f;
 
     // What the host's commands reach by name, and what look prints.
     public static Dictionary<string, Button> buttons = new Dictionary<string, Button>();

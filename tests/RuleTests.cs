@@ -92,6 +92,30 @@ public class RuleTests
     }
 
     [Fact]
+    public void BambooToppledFromItsTopReachesTheWidestHole()
+    {
+        // The widest hole, 27.25, with the next platform 3 higher: its nearest corner lies 28.24
+        // from the foot of the start platform's bamboo, which ends at x -12.
+        Launch();
+        GameObject.Find("Platform1").transform.position = new Vector3(15.25f, -7f, 0f);
+        Do("click Play");
+        Until(() => Score == "1" || Shown("GameOverPanel"), 30f);
+    }
+
+    [Fact]
+    public void EarlyTapFallsThoughTheNextPlatformIsNear()
+    {
+        // A hole of 3 and the newest platform higher: the bamboo must touch the next ground before
+        // the ride ends, by then the panda hangs over the hole.
+        Launch();
+        GameObject.Find("Platform1").transform.position = new Vector3(-9f, -10f, 0f);
+        GameObject.Find("Platform2").transform.position += Vector3.up * 3;
+        Do("click Play");
+        Fall();
+        Assert.Equal("0", Score);
+    }
+
+    [Fact]
     public void PlatformsStartFixedThenStayWithinTheirBounds()
     {
         Launch();

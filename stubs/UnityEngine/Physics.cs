@@ -1,6 +1,8 @@
-// Stand-in for the Unity engine (not Unity itself): box colliders, rigidbodies and raycasts, with
-// boxes tested as the axis-aligned bounds of their transformed corners. See README.md.
+// Stand-in for the Unity engine (not Unity itself): box colliders, rigidbodies and raycasts. Trigger
+// overlaps test the boxes as they lie; raycasts test the axis-aligned bounds of their transformed
+// corners. See README.md.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -15,31 +17,71 @@ namespace UnityEngine
         public Vector3 center;
         public Vector3 size = Vector3.one;
 
-        internal void Bounds(out Vector3 min, out Vector3 max)
+        // The eight corners in the world; bit n of the index is set on the + side of the box's axis n.
+        internal Vector3[] Corners()
         {
-            min = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
-            max = -min;
+            Vector3[] corners = new Vector3[8];
             for (int corner = 0; corner < 8; corner++)
             {
                 Vector3 local = center;
                 for (int axis = 0; axis < 3; axis++)
                     local[axis] += ((corner >> axis & 1) == 0 ? -0.5f : 0.5f) * size[axis];
-                Vector3 world = transform.TransformPoint(local);
+                corners[corner] = transform.TransformPoint(local);
+            }
+            return corners;
+        }
+
+        internal void Bounds(out Vector3 min, out Vector3 max)
+        {
+            min = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
+            max = -min;
+            foreach (Vector3 world in Corners())
                 for (int axis = 0; axis < 3; axis++)
                 {
                     min[axis] = Math.Min(min[axis], world[axis]);
                     max[axis] = Math.Max(max[axis], world[axis]);
                 }
-            }
         }
 
+        // A separating-axis test on the two boxes as they lie: each box's own axes and the cross
+        // products of one box's axes with the other's. Boxes that only touch do not overlap.
         internal bool Overlaps(BoxCollider other)
         {
-            Bounds(out Vector3 min, out Vector3 max);
-            other.Bounds(out Vector3 otherMin, out Vector3 otherMax);
+            Vector3[] mine = Corners(), theirs = other.Corners();
+            List<Vector3> axes = new List<Vector3>();
             for (int axis = 0; axis < 3; axis++)
-                if (min[axis] >= otherMax[axis] || otherMin[axis] >= max[axis]) return false;
+            {
+                axes.Add(mine[1 << axis] - mine[0]);
+                axes.Add(theirs[1 << axis] - theirs[0]);
+            }
+            for (int i = 0; i < 6; i += 2)
+                for (int j = 1; j < 6; j += 2)
+                    axes.Add(Cross(Unit(axes[i]), Unit(axes[j])));
+            foreach (Vector3 axis in axes)
+            {
+                // Parallel axes give no cross product to test on.
+                if (axis.magnitude < 1e-3f) continue;
+                Project(mine, Unit(axis), out float min, out float max);
+                Project(theirs, Unit(axis), out float otherMin, out float otherMax);
+                if (min >= otherMax || otherMin >= max) return false;
+            }
             return true;
+        }
+
+        static Vector3 Unit(Vector3 v) { return v.magnitude == 0f ? v : v / v.magnitude; }
+
+        static Vector3 Cross(Vector3 a, Vector3 b) { return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x); }
+
+        static void Project(Vector3[] corners, Vector3 axis, out float min, out float max)
+        {
+            min = float.MaxValue;
+            max = float.MinValue;
+            foreach (Vector3 corner in corners)
+            {
+                float along = corner.x * axis.x + corner.y * axis.y + corner.z * axis.z;
+                min = Math.Min(min, along);
+                max = Math.Max(max, along);
+            }
         }
     }
 
