@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
 using UnityEngine;
@@ -84,7 +85,9 @@ public static class Program
         s.AppendLine("panda at " + GameObject.Find("Panda").transform.position);
         GameObject initialPlatform = GameObject.Find("PlataformaInicial");
         if (initialPlatform != null) s.AppendLine(Span(initialPlatform));
-        foreach (GameObject platform in GameObject.Find("PlatformGenerator").GetComponent<PlatformGenerator>().platformList) s.AppendLine(Span(platform));
+        // PlatformGenerator makes its list in Start, which a reloaded scene runs in its first frame.
+        List<GameObject> platforms = GameObject.Find("PlatformGenerator").GetComponent<PlatformGenerator>().platformList;
+        if (platforms != null) foreach (GameObject platform in platforms) s.AppendLine(Span(platform));
         return s.ToString();
     }
 

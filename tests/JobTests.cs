@@ -169,7 +169,8 @@ public class JobTests
         Do("click Play");
         Fall();
         Assert.False(AdNetwork.bannerShown);
-        Do("click Home", "wait 1");
+        // The start program's look works in the frame between the reload and its Start.
+        Do("click Home", "wait 0.0167", "look", "wait 1");
         Assert.True(Shown("Play"));
         Do("click Play");
         Fall();
