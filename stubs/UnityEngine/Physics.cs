@@ -51,18 +51,19 @@ namespace UnityEngine
             List<Vector3> axes = new List<Vector3>();
             for (int axis = 0; axis < 3; axis++)
             {
-                axes.Add(mine[1 << axis] - mine[0]);
-                axes.Add(theirs[1 << axis] - theirs[0]);
+                axes.Add(Unit(mine[1 << axis] - mine[0]));
+                axes.Add(Unit(theirs[1 << axis] - theirs[0]));
             }
             for (int i = 0; i < 6; i += 2)
                 for (int j = 1; j < 6; j += 2)
-                    axes.Add(Cross(Unit(axes[i]), Unit(axes[j])));
+                    axes.Add(Cross(axes[i], axes[j]));
             foreach (Vector3 axis in axes)
             {
                 // Parallel axes give no cross product to test on.
                 if (axis.magnitude < 1e-3f) continue;
-                Project(mine, Unit(axis), out float min, out float max);
-                Project(theirs, Unit(axis), out float otherMin, out float otherMax);
+                Vector3 unit = Unit(axis);
+                Project(mine, unit, out float min, out float max);
+                Project(theirs, unit, out float otherMin, out float otherMax);
                 if (min >= otherMax || otherMin >= max) return false;
             }
             return true;
