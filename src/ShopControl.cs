@@ -140,8 +140,7 @@ public class ShopControl : MonoBehaviour
         }
     }
     /// <summary>
-    /// Writes only the saved flags; the in-memory arrays are replaced with zeros until
-    /// LoadUnlockeds runs again.
+    /// Saves every piece as owned, then reloads the in-memory flags from the saved ones.
     /// </summary>
     public void UnlockAllSkins()
     {
@@ -171,6 +170,7 @@ public class ShopControl : MonoBehaviour
                 PlayerPrefs.SetInt("unlockedBodyPieces" + piece, 1);
             }
         }
+        LoadUnlockeds();
     }
     /// <summary>
     /// Arms and legs share the arm sprite set, indexed by the body choice, so armSpritePieces must

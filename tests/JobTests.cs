@@ -219,7 +219,11 @@ public class JobTests
     public void UnlockAllSkinsOwnsEveryPieceFromTheNextLoad()
     {
         Launch();
+        Do("click Shop", "wait 1");
         ShopControl.INSTANCE.UnlockAllSkins();
+        // Stepping in the same session must find the owned pieces and not spin for ever.
+        Assert.True(System.Threading.Tasks.Task.Run(() => Do("click HatNext")).Wait(5000));
+        Assert.Equal("hatStraw", Worn(0));
         Restart();
         Do("click Shop", "wait 1");
         Assert.Equal("3/3", Text("ShopPanel", "OwnedFaces"));
