@@ -46,8 +46,8 @@ public class GameManager : MonoBehaviour {
 
     void Awake ()
 	{
-		// -1 is SleepTimeout.NeverSleep, so the screen does not dim during play.
-		Screen.sleepTimeout = -1;
+		// The screen does not dim during play.
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 	}
 
 	void Start ()
