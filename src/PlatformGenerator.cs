@@ -136,7 +136,7 @@ public class PlatformGenerator : MonoBehaviour
         //Create and save platforms
         if (platformList.Count < 5)
         {
-            currentPlatform = Instantiate(platform, Vector3.down * 100, Quaternion.identity) as GameObject;
+            currentPlatform = Instantiate(platform, Vector3.down * 100, Quaternion.identity);
             platformList.Add(currentPlatform);
 
             if (backgroundGenerator.timeDayPublic >= 3 && backgroundGenerator.timeDayPublic <= 4)
