@@ -77,17 +77,13 @@ public class HighScores : MonoBehaviour {
     private void FormatHightscores(string textStream)
     {
         string[] entries = textStream.Split(new char[] { '\n' }, System.StringSplitOptions.RemoveEmptyEntries);
-        int i =entries.Length
-
-;        highscoresList = new Highscore[i];
+        int i = entries.Length;
+        highscoresList = new Highscore[i];
 
         for (int x = 0; x < i; x++)
         {
             string[] esplit = entries[x].Split(new char[] { '|' });
-            string t = esplit[0];
-            int s = int.Parse(esplit[1]);
-
-            highscoresList[x] = new Highscore(t, s);
+            highscoresList[x] = new Highscore(esplit[0], int.Parse(esplit[1]));
             
         }
     }
