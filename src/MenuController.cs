@@ -72,9 +72,9 @@ public class MenuController : MonoBehaviour {
     void CloseNamePanel()
     {
         animPanelNombre.SetBool("panel_out", true);
-        Invoke("CloneNamePanelDelay", 1.2f);
+        Invoke("CloseNamePanelDelay", 1.2f);
     }
-    void CloneNamePanelDelay()
+    void CloseNamePanelDelay()
     {
         animPanelNombre.SetBool("panel_out", false);
         namePanel.SetActive(false);
