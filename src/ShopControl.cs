@@ -62,7 +62,7 @@ public class ShopControl : MonoBehaviour
     public AudioSource cookieCrack,
         reward,
         repeated;
-    bool rewardRepeated = false;
+    bool rewardIsNew = false;
     int wearablePart;
     int newPiece;
     #endregion
@@ -295,8 +295,7 @@ public class ShopControl : MonoBehaviour
         panelGalletas.SetBool("abreGalleta", true);
         PlayCookieCrack();
 
-        // rewardRepeated is true for a new piece here, so true plays the success sound.
-        if (rewardRepeated)
+        if (rewardIsNew)
             PlaySuccessSound();
         else
             PlayRepeatedSound();
@@ -340,11 +339,11 @@ public class ShopControl : MonoBehaviour
 
                 if (isNewPiece)
                 {
-                    rewardRepeated = true;
+                    rewardIsNew = true;
                     PlayerPrefs.SetInt("unlockedHatPieces" + newPiece, 1);
                 }
                 else
-                    rewardRepeated = false;
+                    rewardIsNew = false;
 
                 //Set Skin
                 actualHatSprite = newPiece;
@@ -366,11 +365,11 @@ public class ShopControl : MonoBehaviour
 
                 if (isNewPiece)
                 {
-                    rewardRepeated = true;
+                    rewardIsNew = true;
                     PlayerPrefs.SetInt("unlockedFacePieces" + newPiece, 1);
                 }
                 else
-                    rewardRepeated = false;
+                    rewardIsNew = false;
 
                 //Set Skin
                 actualFaceSprite = newPiece;
@@ -390,11 +389,11 @@ public class ShopControl : MonoBehaviour
 
                 if (isNewPiece)
                 {
-                    rewardRepeated = true;
+                    rewardIsNew = true;
                     PlayerPrefs.SetInt("unlockedBodyPieces" + newPiece, 1);
                 }
                 else
-                    rewardRepeated = false;
+                    rewardIsNew = false;
 
                 //Set Skin
                 actualBodySprite = newPiece;
