@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Xunit;
 using static Player;
 
-/// <summary>One test for each job of shared/jobs.md, played from the start program's scene.</summary>
+/// <summary>One test for each job of the game, played from the start program's scene.</summary>
 public class JobTests
 {
     [Fact]
